@@ -52,7 +52,7 @@ class Hello
             // The window handle must be a nonzero decimal number.
             if (!long.TryParse(args[0], out hwnd) || hwnd == 0) return 3;
             const string className = "Windows.Security.Credentials.UI.UserConsentVerifier";
-            var factoryIid = new Guid("39E050C3-4E74-441A-8DC0-B81104DF949C");
+            var factoryIid = typeof(IVerifier).GUID;
             IntPtr name = IntPtr.Zero, message = IntPtr.Zero;
             try
             {
