@@ -25,12 +25,11 @@ class Hello
     [DllImport("combase.dll")] static extern int RoGetActivationFactory(IntPtr name, ref Guid iid, [MarshalAs(UnmanagedType.Interface)] out object value);
     static T Wait<T>(IAsyncOperation<T> op)
     {
-        IAsyncInfo info = op;
         var deadline = DateTime.UtcNow.AddSeconds(90);
-        while (info.Status == AsyncStatus.Started && DateTime.UtcNow < deadline) Thread.Sleep(30);
+        while (op.Status == AsyncStatus.Started && DateTime.UtcNow < deadline) Thread.Sleep(30);
         // A timeout after 90 seconds, a cancellation or an error throws here, and Main turns that
         // into "Unavailable" with exit code 3.
-        if (info.Status != AsyncStatus.Completed) throw new Exception();
+        if (op.Status != AsyncStatus.Completed) throw new Exception();
         return op.GetResults();
     }
     [STAThread]
