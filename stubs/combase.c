@@ -29,7 +29,7 @@ static HRESULT notImplemented(void) { return 0x80004001; }
 static HRESULT factoryQueryInterface(void *self, const void *iid, void **value) { *value = &factory; return 0; }
 static HRESULT operationQueryInterface(void *self, const void *iid, void **value)
 {
-    *value = memcmp(iid, asyncInfoIid, 16) ? (void *)&operation : (void *)&info;
+    *value = memcmp(iid, asyncInfoIid, 16) ? &operation : &info;
     return 0;
 }
 static HRESULT getStatus(void *self, int *status) { *status = 1; return 0; }
